@@ -93,7 +93,7 @@ namespace TfsSourceControl.Plugin.Tfs.Dialogs
       WorkspaceInfo mapping = this.TryGetWorkspaceForCurrentDirectory();
       if (mapping != (WorkspaceInfo) null)
         return mapping;
-      WorkspaceInfo[] workspaceInfoArray = Workstation.Current.GetLocalWorkspaceInfoRecursively(FileSpec.CurrentDirectory);
+      WorkspaceInfo[] workspaceInfoArray = Workstation.Current.GetLocalWorkspaceInfoRecursively(this.CurrentDirectory);
       if (workspaceInfoArray.Length == 1)
         return workspaceInfoArray[0];
       return (WorkspaceInfo) null;
@@ -101,7 +101,7 @@ namespace TfsSourceControl.Plugin.Tfs.Dialogs
 
     private WorkspaceInfo TryGetWorkspaceForCurrentDirectory()
     {
-      return Workstation.Current.GetLocalWorkspaceInfo(FileSpec.CurrentDirectory);
+      return Workstation.Current.GetLocalWorkspaceInfo(this.CurrentDirectory);
     }
 
     private string CurrentDirectory

@@ -148,7 +148,7 @@ namespace TfsSourceControl.Plugin.Tfs
         {
             // Reading Server here connects on first use, so opening properties may prompt for
             // credentials.
-            var dlg = new ConnectionPropertiesDialog2010(Server, Resources.Disk);
+            var dlg = new ConnectionPropertiesDialog2012(Server, Resources.Disk);
             dlg.ShowDialog(parentWindow);
             return ExecuteResult.OK;
         }

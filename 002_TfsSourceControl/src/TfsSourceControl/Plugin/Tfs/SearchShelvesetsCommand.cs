@@ -1,0 +1,35 @@
+using System.Windows.Forms;
+using TfsSourceControl.Plugin.Tfs.Dialogs;
+using TotalCommander.Plugin.Wfx;
+
+namespace TfsSourceControl.Plugin.Tfs
+{
+    /// <summary>
+    /// The "Search shelvesets" entry of a collection.
+    /// </summary>
+    class SearchShelvesetsCommand : BaseFileListItem
+    {
+        TfsCollection _collection;
+
+        public SearchShelvesetsCommand(TfsCollection collection)
+        {
+            _collection = collection;
+        }
+
+        public override string Name
+        {
+            get { return "Search shelvesets"; }
+        }
+
+        public override FindData GetFindData()
+        {
+            return new FindData {FileName = Name};
+        }
+
+        public override ExecuteResult Execute(IWin32Window parentWindow)
+        {
+            new FindShelvesetDialog(_collection.VersionControlServer).Show(parentWindow);
+            return ExecuteResult.OK;
+        }
+    }
+}
