@@ -59,29 +59,34 @@ namespace TotalCommander.Plugin
 
         public static void SetString(IntPtr ptr, string str)
         {
-            // MAX_PATH is used as a byte limit here, so at most 1023 bytes of UTF-16, about 511
+            // MAX_PATH is used as a byte limit here, so at most 1022 bytes of UTF-16, 511
             // characters, are copied.
             SetString(ptr, str, MAX_PATH, Encoding.Unicode);
         }
 
         /// <summary>
-        /// maxLen counts bytes. At most maxLen-1 encoded bytes are copied, then a single zero byte.
-        /// A null or empty string writes only that zero byte, and a zero pointer writes nothing.
+        /// maxLen counts bytes. The encoded string is copied as far as it leaves room for a zero
+        /// character of the encoding within maxLen, then that zero character. A null or empty
+        /// string writes only the zero character, and a zero pointer writes nothing.
         /// </summary>
         public static void SetString(IntPtr ptr, string str, int maxLen, Encoding encoding)
         {
             if (ptr == IntPtr.Zero) return;
             int i = 0;
+            int zeroLength = encoding.GetByteCount("\0");
             if (!string.IsNullOrEmpty(str))
             {
                 byte[] bytes = encoding.GetBytes(str);
-                for (; i < Math.Min(bytes.Length, maxLen - 1); i++)
+                for (; i < Math.Min(bytes.Length, maxLen - zeroLength); i++)
                 {
                     Marshal.WriteByte(ptr, i, bytes[i]);
                 }
             }
 
-            Marshal.WriteByte(ptr, i, 0);
+            for (int j = 0; j < zeroLength; j++)
+            {
+                Marshal.WriteByte(ptr, i + j, 0);
+            }
         }
     }
 }

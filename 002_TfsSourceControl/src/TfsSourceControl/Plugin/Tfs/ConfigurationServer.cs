@@ -53,9 +53,9 @@ namespace TfsSourceControl.Plugin.Tfs
         {
             if (_collections == null)
             {
-                // Assigned before the query, so if querying throws, the entries gathered so far
-                // stay cached and are returned next time.
-                _collections = new Dictionary<string, TfsCollection>();
+                // Kept only when the query completes, so a query that throws is made again next
+                // time.
+                var collections = new Dictionary<string, TfsCollection>();
                 ICatalogService catalogService = null;
                 try
                 {   // see http://msdn.microsoft.com/en-us/library/microsoft.teamfoundation.framework.client.catalogservice.aspx
@@ -81,7 +81,7 @@ namespace TfsSourceControl.Plugin.Tfs
                         var tfsCollection = GetTfsCollection(GetCollectionUri(node.Resource.DisplayName));
                         if (tfsCollection != null)
                         {
-                            _collections.Add(tfsCollection.Name, tfsCollection);
+                            collections.Add(tfsCollection.Name, tfsCollection);
                         }
                     }
                 }
@@ -90,9 +90,10 @@ namespace TfsSourceControl.Plugin.Tfs
                     var tfsCollection = GetTfsCollection(Server.Uri);
                     if (tfsCollection != null)
                     {
-                        _collections.Add(tfsCollection.Name, tfsCollection);
+                        collections.Add(tfsCollection.Name, tfsCollection);
                     }
                 }
+                _collections = collections;
             }
             return _collections;
         }

@@ -169,9 +169,8 @@ namespace TfsSourceControl.Plugin.Tfs
 
         private IFileListItem GetFileListItemFromPath(String filePath, bool onlyCheckFileDictionary = false)
         {
-            // Any path containing two dots in a row, including the parent entry, gets a
-            // placeholder item.
-            if (filePath.Contains(".."))
+            // Only the parent entry itself gets a placeholder item.
+            if (filePath.Split(new[] {'\\'}).Last() == "..")
             {
                 return new DummyFile();
             }

@@ -8,9 +8,8 @@ namespace TfsSourceControl.Plugin.Tfs
     static class TfsServerRegistry
     {
         /// <summary>
-        /// Merges configuration servers with legacy project collections, keyed by host. Union drops
-        /// identical URIs, but two different URIs on the same host make Add throw
-        /// ArgumentException.
+        /// Merges configuration servers with legacy project collections, keyed by host. Of two URIs
+        /// on the same host the first stays.
         /// </summary>
         public static IDictionary<String, ConfigurationServer> GetTfsServers()
         {
@@ -27,7 +26,10 @@ namespace TfsSourceControl.Plugin.Tfs
 
 			foreach (var uri in servers)
 	        {
-		        dictionary.Add(uri.Host, new ConfigurationServer(uri));
+		        if (!dictionary.ContainsKey(uri.Host))
+		        {
+			        dictionary.Add(uri.Host, new ConfigurationServer(uri));
+		        }
 	        }
 			
 			return dictionary;
