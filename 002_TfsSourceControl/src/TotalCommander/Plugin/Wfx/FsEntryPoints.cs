@@ -27,8 +27,8 @@ namespace TotalCommander.Plugin.Wfx
 
         private static TotalCommanderWfxPlugin _plugin;
         private static int _pluginNumber;
-        // The callbacks are kept so that the delegates stay alive as long as the plugin.
-        private static ProgressCallback _progress;
+        // The callbacks are kept so that the delegates stay alive as long as the plugin (the
+        // progress callback through the plugin's Progress).
         private static LogCallback _log;
         private static RequestCallback _request;
 
@@ -54,7 +54,6 @@ namespace TotalCommander.Plugin.Wfx
                                   RequestCallback requestProcW)
         {
             _pluginNumber = pluginNr;
-            _progress = progressProcW;
             _log = logProcW;
             _request = requestProcW;
             _plugin = new SourceControlPlugin {Progress = new Progress(pluginNr, progressProcW)};
