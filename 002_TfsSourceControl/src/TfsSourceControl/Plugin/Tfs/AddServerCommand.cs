@@ -24,11 +24,6 @@ namespace TfsSourceControl.Plugin.Tfs
             get { return "Add server"; }
         }
 
-        public override FindData GetFindData()
-        {
-            return new FindData {FileName = Name};
-        }
-
         public override ExecuteResult Execute(IWin32Window parentWindow)
         {
             // Cancel gives an empty answer.

@@ -8,7 +8,10 @@ namespace TfsSourceControl.Plugin.Tfs
     {
         public abstract string Name { get; }
 
-        public abstract FindData GetFindData();
+        public virtual FindData GetFindData()
+        {
+            return new FindData {FileName = Name};
+        }
 
         public virtual Icon GetCustomIcon()
         {

@@ -1,5 +1,3 @@
-using TotalCommander.Plugin.Wfx;
-
 namespace TfsSourceControl.Plugin.Tfs
 {
     /// <summary>
@@ -11,11 +9,6 @@ namespace TfsSourceControl.Plugin.Tfs
         public override string Name
         {
             get { return ".."; }
-        }
-
-        public override FindData GetFindData()
-        {
-            return new FindData {FileName = Name};
         }
     }
 }

@@ -21,11 +21,6 @@ namespace TfsSourceControl.Plugin.Tfs
             get { return "Search changesets"; }
         }
 
-        public override FindData GetFindData()
-        {
-            return new FindData {FileName = Name};
-        }
-
         public override ExecuteResult Execute(IWin32Window parentWindow)
         {
             new FindChangesetDialog(_collection.VersionControlServer).Show(parentWindow, "$/");
