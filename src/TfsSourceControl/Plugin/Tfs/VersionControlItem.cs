@@ -79,7 +79,7 @@ namespace TfsSourceControl.Plugin.Tfs
         FileName = this.Name,
         Attributes = (this._vcItem.ItemType == ItemType.Folder ? FileAttributes.Directory : FileAttributes.Normal),
         FileSize = this.Size,
-        LastWriteTime = new DateTime?(this.CheckinDate)
+        LastWriteTime = this.CheckinDate
       };
     }
 
@@ -99,21 +99,17 @@ namespace TfsSourceControl.Plugin.Tfs
 
     public override ExecuteResult ExecuteCommand(IWin32Window parentWindow, string command)
     {
-      string str = command;
-      if (str != null)
+      switch (command)
       {
-        switch (str)
-        {
-          case "c":
-            new FindChangesetDialog(this._vcItem.VersionControlServer).Show(parentWindow, this.Path);
-            break;
-          case "s":
-            new FindShelvesetDialog(this._vcItem.VersionControlServer).Show(parentWindow);
-            break;
-          case "h":
-            new HistoryDialog().Show(this);
-            break;
-        }
+        case "c":
+          new FindChangesetDialog(this._vcItem.VersionControlServer).Show(parentWindow, this.Path);
+          break;
+        case "s":
+          new FindShelvesetDialog(this._vcItem.VersionControlServer).Show(parentWindow);
+          break;
+        case "h":
+          new HistoryDialog().Show(this);
+          break;
       }
       return ExecuteResult.OK;
     }

@@ -18,9 +18,9 @@ namespace TfsSourceControl.Plugin.Tfs.Dialogs
     {
       this._vcControlsAssembly = Assembly.GetAssembly(typeof (ItemAttribute));
       this._historyDialogType = this._vcControlsAssembly.GetType("Microsoft.TeamFoundation.VersionControl.Controls.DialogHistory");
-      if (this._historyDialogType == (Type) null)
-        throw new ArgumentException(string.Format("DialogHistory not found in {0}", (object) this._vcControlsAssembly));
-      this._historyDialogCtor = this._historyDialogType.GetConstructor(BindingFlags.Instance | BindingFlags.NonPublic, (Binder) null, new Type[10]
+      if (this._historyDialogType == null)
+        throw new ArgumentException(string.Format("DialogHistory not found in {0}", this._vcControlsAssembly));
+      this._historyDialogCtor = this._historyDialogType.GetConstructor(BindingFlags.Instance | BindingFlags.NonPublic, null, new Type[]
       {
         typeof (VersionControlServer),
         typeof (string),
@@ -32,14 +32,14 @@ namespace TfsSourceControl.Plugin.Tfs.Dialogs
         typeof (string),
         typeof (int),
         typeof (bool?)
-      }, (ParameterModifier[]) null);
-      if (this._historyDialogCtor == (ConstructorInfo) null)
-        throw new ArgumentException(string.Format("DialogHistory ctor not found in {0}", (object) this._historyDialogType));
+      }, null);
+      if (this._historyDialogCtor == null)
+        throw new ArgumentException(string.Format("DialogHistory ctor not found in {0}", this._historyDialogType));
     }
 
     internal void Show(VersionControlItem item)
     {
-      Workspace workspace = (Workspace) null;
+      Workspace workspace = null;
       try
       {
         workspace = item.VersionControl.GetWorkspace(this.GetWorkspaceInfo(item.Path));
@@ -47,24 +47,24 @@ namespace TfsSourceControl.Plugin.Tfs.Dialogs
       catch
       {
       }
-      object instance = this._historyDialogCtor.Invoke(new object[10]
+      object instance = this._historyDialogCtor.Invoke(new object[]
       {
-        (object) item.VersionControl,
-        (object) item.Path,
-        (object) VersionSpec.Latest,
-        (object) 0,
-        (object) RecursionType.None,
+        item.VersionControl,
+        item.Path,
+        VersionSpec.Latest,
+        0,
+        RecursionType.None,
         null,
-        (object) VersionSpec.Latest,
-        (object) string.Empty,
-        (object) int.MaxValue,
+        VersionSpec.Latest,
+        string.Empty,
+        int.MaxValue,
         null
       });
-      this._historyDialogType.InvokeMember("Workspace", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.SetProperty, (Binder) null, instance, new object[1]
+      this._historyDialogType.InvokeMember("Workspace", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.SetProperty, null, instance, new object[]
       {
-        (object) workspace
+        workspace
       });
-      this._historyDialogType.InvokeMember("ShowDialog", BindingFlags.Instance | BindingFlags.Public | BindingFlags.FlattenHierarchy | BindingFlags.InvokeMethod, (Binder) null, instance, (object[]) null);
+      this._historyDialogType.InvokeMember("ShowDialog", BindingFlags.Instance | BindingFlags.Public | BindingFlags.FlattenHierarchy | BindingFlags.InvokeMethod, null, instance, null);
     }
 
     private WorkspaceInfo GetWorkspaceInfo(string fileSpec)
@@ -82,7 +82,7 @@ namespace TfsSourceControl.Plugin.Tfs.Dialogs
       catch (InvalidPathException)
       {
       }
-      return (WorkspaceInfo) null;
+      return null;
     }
 
     private WorkspaceInfo GetCurrentWorkspace()
@@ -91,12 +91,12 @@ namespace TfsSourceControl.Plugin.Tfs.Dialogs
       if (localWorkspaceInfo.Length == 1)
         return localWorkspaceInfo[0];
       WorkspaceInfo mapping = this.TryGetWorkspaceForCurrentDirectory();
-      if (mapping != (WorkspaceInfo) null)
+      if (mapping != null)
         return mapping;
       WorkspaceInfo[] workspaceInfoArray = Workstation.Current.GetLocalWorkspaceInfoRecursively(this.CurrentDirectory);
       if (workspaceInfoArray.Length == 1)
         return workspaceInfoArray[0];
-      return (WorkspaceInfo) null;
+      return null;
     }
 
     private WorkspaceInfo TryGetWorkspaceForCurrentDirectory()
